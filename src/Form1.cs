@@ -12,6 +12,11 @@ namespace ARC2
         /// </summary>
         private int retriesMade = 0;
 
+        /// <summary>
+        /// Program.sessionID as a number, 0 when it is empty.
+        /// </summary>
+        private static int SessionNumber => String.IsNullOrEmpty(Program.sessionID) ? 0 : int.Parse(Program.sessionID);
+
         public Form1()
         {
             InitializeComponent();
@@ -23,7 +28,7 @@ namespace ARC2
             textBoxHost.Text = Program.targetHost;
             numericUpDownPort.Value = Program.targetPort;
             textBoxPassword.Text = Program.sessionPassword;
-            numericUpDownSessionID.Value = String.IsNullOrEmpty(Program.sessionID) ? 0 : int.Parse(Program.sessionID);
+            numericUpDownSessionID.Value = SessionNumber;
             if (Program.beginConnectionImmediately)
             {
                 ConnectToHost();
@@ -53,7 +58,7 @@ namespace ARC2
         private void ConnectToHost()
         {
             flowLayoutPanel1.Enabled = false;
-            int display = String.IsNullOrEmpty(Program.sessionID) ? 0 : int.Parse(Program.sessionID);
+            int display = SessionNumber;
             remoteDesktop1.VncPort = Program.targetPort;
             try
             {
