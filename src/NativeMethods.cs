@@ -43,7 +43,7 @@ namespace ARC2
             public Int16 wScan;
             public int dwFlags;
             public int time;
-            public int dwExtraInfo;
+            public IntPtr dwExtraInfo;
             /// <summary>
             /// The two filler ints pad the keyboard record toward the size of the native INPUT
             /// union, whose mouse member is larger.
@@ -95,6 +95,9 @@ namespace ARC2
             input[0] = new NativeMethods.INPUT();
             input[0].type = 1;
             input[0].ki.wVk = 0x0D;
+            SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
+            // Create a key "up" for the enter key
+            input[0].ki.dwFlags = 2;
             SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
         }
     }

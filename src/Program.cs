@@ -30,7 +30,7 @@ namespace ARC2
             public Int16 wScan;
             public Int32 dwFlags;
             public Int32 time;
-            public Int32 dwExtraInfo;
+            public IntPtr dwExtraInfo;
             public Int32 __filler1;
             public Int32 __filler2;
         }
