@@ -34,10 +34,10 @@ namespace ARC2
             /// A type of 1 selects keyboard input, so ki is the member the system reads.
             /// </summary>
             public int type;
-            public KEYDBINPUT ki;
+            public KEYBDINPUT ki;
         }
 
-        public struct KEYDBINPUT
+        public struct KEYBDINPUT
         {
             public Int16 wVk;
             public Int16 wScan;

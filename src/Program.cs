@@ -21,10 +21,10 @@ namespace ARC2
         public struct INPUT
         {
             public Int32 type;
-            public KEYDBINPUT ki;
+            public KEYBDINPUT ki;
         }
 
-        public struct KEYDBINPUT
+        public struct KEYBDINPUT
         {
             public Int16 wVk;
             public Int16 wScan;
