@@ -116,8 +116,8 @@ namespace ARC2
                             {
                                 if (((i + 1) < cmdargs.Length))
                                 {
-                                    int returnResult = 0;
-                                    if (int.TryParse(cmdargs[i + 1], out returnResult) == false)
+                                    int parsedRetries = 0;
+                                    if (int.TryParse(cmdargs[i + 1], out parsedRetries) == false)
                                     {
                                         sbErrors.AppendLine("Invalid value for -retries, not a number");
                                     }
@@ -125,13 +125,13 @@ namespace ARC2
                                     {
                                         // Unlike port and id, an out-of-range value is not stored,
                                         // and the default of 0 stays.
-                                        if (returnResult < -1 || returnResult > 5)
+                                        if (parsedRetries < -1 || parsedRetries > 5)
                                         {
                                             sbErrors.AppendLine("Value for -retries outside allowed range : -1 to 5");
                                         }
                                         else
                                         {
-                                            Program.retries = returnResult;
+                                            Program.retries = parsedRetries;
                                         }
                                     }
                                 }
