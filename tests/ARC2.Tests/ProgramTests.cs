@@ -15,10 +15,10 @@ using Xunit;
 namespace ARC2.Tests
 {
     /// <summary>
-    /// Each job run as a user runs it: the built ARC2.exe under mono in a folder of its own (where
+    /// ARC2 run as a user runs it: the built ARC2.exe under mono in a folder of its own (where
     /// c:\ARC2ErrorLog.txt lands), against a short RFB 3.8 server on 127.0.0.1.
     /// </summary>
-    public class JobTests : IDisposable
+    public class ProgramTests : IDisposable
     {
         // The VNC authentication response to the challenge 00 01 ... 0f for the password "abc",
         // computed outside the project.
@@ -30,7 +30,7 @@ namespace ARC2.Tests
         private readonly List<Process> started = new List<Process>();
         private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
-        public JobTests()
+        public ProgramTests()
         {
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
