@@ -51,7 +51,7 @@ namespace ARC2.Tests
         public void DontAutoShutdownKeepsTheProgramRunningAfterTheConnectionEnds()
         {
             Process arc2 = Start(Exe, $"-connectTo 127.0.0.1 -port {Port} -password abc -dontautoshutdown");
-            Assert.True(responses.TryTake(out string response, 30000));
+            Assert.True(responses.TryTake(out _, 30000));
             Assert.False(arc2.WaitForExit(5000));
         }
 
